@@ -386,6 +386,7 @@ namespace test_IPL
 			BinaryReader reader=new BinaryReader(dskfile);
 			diskInfo.ProtectedFlag=false;
 			diskInfo.ViewOnlyFlag=false;
+			diskInfo.OpenedFlag=false;
 			diskInfo.Size=(int)dskfile.Length;
 			disk.Buffer=new byte[diskInfo.Size];
 			disk.Buffer=reader.ReadBytes(diskInfo.Size);
@@ -479,11 +480,12 @@ namespace test_IPL
 				this.toolStripStatusLabel1.Text= filename;
 				imageName=filename;
 			}
-		// Every path, rejected images included, closes the file and runs getIPL.
+		// Every path closes the file. Only an accepted image runs getIPL; a rejected one is
+		// reported as not bootable.
 		MisDiskEnd:
 			dskfile.Close();
 			reader.Close();
-			getIPL();
+			if( diskInfo.OpenedFlag ) {getIPL();} else {mesNoIPL();}
 		}
 		
 		/// <summary>
@@ -554,10 +556,10 @@ namespace test_IPL
 			
 			index=getIndexFromTrackAndSector(0,1);
 			
-			if ((diskInfo.DiskMedia& 2)!=0 )
+			if ((diskInfo.DiskMedia& 2)!=0 && index>=0 )
 			{    		//  for MVals & X1turbo
 				// Header images put a 16-byte header before the sector data, so this skips to the
-				// data.
+				// data. A sector that is not found stays -1.
 				index+=16; 
 			}
 			
@@ -687,6 +689,7 @@ namespace test_IPL
                     MessageBox.Show("D88read.exeがありません", "設定", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
+            dlg.Dispose();
         }
 
         private void Form1_Load(object sender, EventArgs e)
@@ -743,6 +746,12 @@ namespace test_IPL
 
         private void button1_Click(object sender, EventArgs e)
         {
+            // D88read has to be set in 設定 before anything is extracted.
+            if( !File.Exists(d88readPath))
+            {
+                MessageBox.Show("D88read.exeがありません", "抽出", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             if( saveFileDialog1.ShowDialog() == DialogResult.OK )
             {
                 // The arguments come from the labels that getIPL fills: track, sector and size.

@@ -121,6 +121,23 @@ public class Form1Tests
 	}
 
 	[Fact]
+	public void ExtractWithoutD88readSaysSoAndGoesNoFurther()
+	{
+		Form1 form = new Form1();
+		string seen = null;
+		Timer timer = new Timer { Interval = 200 };
+		timer.Tick += (s, e) =>
+		{
+			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+				if (f != form) { seen = f.Text; f.Close(); }
+		};
+		timer.Start();
+		Call(form, "button1_Click", form, EventArgs.Empty);
+		timer.Stop();
+		Assert.Equal("抽出", seen);
+	}
+
+	[Fact]
 	public void KeepsTheD88readPathInTheSettingsFile()
 	{
 		string xml = Path.ChangeExtension(Environment.GetCommandLineArgs()[0], ".xml");

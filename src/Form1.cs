@@ -72,7 +72,7 @@ namespace test_IPL
 		}
 
 
-		private void dy()
+		private void DisposeComponents()
 		{
 			if(components != null)
 			{
@@ -86,7 +86,7 @@ namespace test_IPL
 			{
 				try
 				{
-					dy();
+					DisposeComponents();
 				}
 				finally
 				{

@@ -548,11 +548,10 @@ namespace test_IPL
 		private void getIPL()
 		{
 			int index;
-			int len, lAdrs,ss,sss;
-			int sec;
+			int len, record,sectorsInTrack,sector;
+			int rest;
 			byte[] s;
-			int trck=0;
-			byte dm;
+			int track=0;
 			
 			index=getIndexFromTrackAndSector(0,1);
 			
@@ -571,8 +570,7 @@ namespace test_IPL
 			}
 			// The bounds check above keeps bytes 0..31 of the sector inside the buffer; the
 			// highest byte read below is at offset 31.
-			dm=disk.Buffer[index];
-			if(dm!=1 )
+			if(disk.Buffer[index]!=1 )
 			{
 				mesNoIPL();
 			}
@@ -601,59 +599,58 @@ namespace test_IPL
 						{
 							this.okFlag=true;
 							index+=19;
-							s=disk.Buffer;
 							// Size is little-endian at bytes 18..19.
 							len=s[index]*256;
 							index-=1;
 							len+=s[index];
 							index+=11;
-							lAdrs=s[index]*256;
+							record=s[index]*256;
 							index+=2;
 							// The record is bytes 30 (low), 31 (middle) and 29 (high). Bytes
 							// 29..31 = 0x00, 0x21, 0x00 give 33.
-							lAdrs=s[index-1]+(s[index]+lAdrs)*256;
-							this.label3.Text=Convert.ToString(lAdrs);
+							record=s[index-1]+(s[index]+record)*256;
+							this.label3.Text=Convert.ToString(record);
 							this.label4.Text=Convert.ToString(len);
 							
 							if(diskInfo.DiskMedia==21)
 							{
 								// Record 33 gives track 2, sector 2. Records count from 0 and
 								// sectors from 1.
-								trck=lAdrs/16;
-								sss=lAdrs%16+1;
+								track=record/16;
+								sector=record%16+1;
 							}
 							else
 							{
 								
-								sss=lAdrs;
+								sector=record;
 								index=getIndexFromTrackAndSector(0,1);
-								ss=getSectorInTrack(index);
-								sec=lAdrs-ss;
+								sectorsInTrack=getSectorInTrack(index);
+								rest=record-sectorsInTrack;
 								// Subtracts each track's sector count until the record fits. With
 								// 16 sectors per track, 33 becomes 17, then 1, so the result is
 								// track 2, sector 2.
-								while(sec>=0)
+								while(rest>=0)
 								{
-									sss=sec;
-									trck+=1;
-									index=getIndexFromTrackAndSector(trck,1);
+									sector=rest;
+									track+=1;
+									index=getIndexFromTrackAndSector(track,1);
 									if(index<0)
 									{
 										mesNoIPL();
 										return;
 									}
-									ss=getSectorInTrack(index);
-									sec=sss-ss;
+									sectorsInTrack=getSectorInTrack(index);
+									rest=sector-sectorsInTrack;
 								}
-								sss=sss+1;
+								sector=sector+1;
 							}
-							this.label7.Text=Convert.ToString(trck);
-							this.label8.Text=Convert.ToString(sss);
+							this.label7.Text=Convert.ToString(track);
+							this.label8.Text=Convert.ToString(sector);
 							this.toolStripStatusLabel2.Text="";
 							this.button1.Enabled=true;
 							
-							tr_=trck;
-							sec_=sss;
+							tr_=track;
+							sec_=sector;
 							size_=len;
 						}
 					}

@@ -388,18 +388,15 @@ namespace test_IPL
 			diskInfo.ViewOnlyFlag=false;
 			diskInfo.OpenedFlag=false;
 			diskInfo.Size=(int)dskfile.Length;
-			disk.Buffer=new byte[diskInfo.Size];
 			disk.Buffer=reader.ReadBytes(diskInfo.Size);
-			
-			int diskSize=diskInfo.Size;
 			
 			// 688 bytes is the header read below: 32 fixed bytes plus 164 four-byte track offsets,
 			// 32 + 164*4 = 688.
-			if(diskSize>=688)
+			if(diskInfo.Size>=688)
 			{
 				// 80 tracks * 16 sectors * 256 bytes = 327680. Code 21 marks this headerless
 				// layout everywhere else.
-				if(diskSize==327680)
+				if(diskInfo.Size==327680)
 				{
 					diskInfo.DiskMedia=21;
 					diskInfo.MaxTracks=80;
@@ -431,8 +428,7 @@ namespace test_IPL
 				// take this branch.
 				if( (diskInfo.DiskMedia&2)!=0 )
 				{
-					uint t_end=BitConverter.ToUInt32(disk.Buffer,36);
-					if( (int) t_end>diskInfo.Size )
+					if( BitConverter.ToInt32(disk.Buffer,36)>diskInfo.Size )
 					{
 						goto MisDiskEnd;
 					}
@@ -498,7 +494,7 @@ namespace test_IPL
 			int numberOfSectors;
 			byte dm;
 			
-			dm=(diskInfo.DiskMedia);
+			dm=diskInfo.DiskMedia;
 			if(dm==21 )
 			{
 				// Same as (track*16 + sector - 1)*256, since sectors count from 1. Track 1, sector

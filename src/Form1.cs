@@ -669,13 +669,12 @@ namespace test_IPL
         {
             Form2 dlg = new Form2();
             dlg.textBox1.Text=d88readPath;
-            DialogResult fruit = dlg.ShowDialog(this);
-            if (fruit== DialogResult.OK )
+            DialogResult result = dlg.ShowDialog(this);
+            if (result== DialogResult.OK )
             {
-                string readpath = dlg.d88readPath_;
-                d88readPath = readpath;
+                d88readPath = dlg.d88readPath_;
                 // The path is kept even when the file does not exist.
-                if( File.Exists(readpath))
+                if( File.Exists(d88readPath))
                 {
                     this.toolStripStatusLabel2.Text = "";
                 }else{
@@ -687,15 +686,15 @@ namespace test_IPL
 
         private void Form1_Load(object sender, EventArgs e)
         {
-            config dlg=new config();
+            config settings=new config();
             // Settings live beside the executable, with its name and an .xml extension.
             string xmlpath = Path.ChangeExtension(Environment.GetCommandLineArgs()[0], ".xml");
 			if(File.Exists(xmlpath) ){
-				System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(dlg.GetType());
+				System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(settings.GetType());
 				FileStream fs = new FileStream(xmlpath, FileMode.Open);
 				try{
-				dlg = s.Deserialize(fs) as config;
-				d88readPath=dlg.d88readPath_;
+				settings = s.Deserialize(fs) as config;
+				d88readPath=settings.d88readPath_;
                 this.toolStripStatusLabel2.Text = "";
 				}
 				catch(Exception){
@@ -708,14 +707,14 @@ namespace test_IPL
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
-            config dlg=new config();
+            config settings=new config();
             string xmlpath = Path.ChangeExtension(Environment.GetCommandLineArgs()[0], ".xml");
 			if( d88readPath==null) {d88readPath="";}
-            dlg.d88readPath_ = d88readPath;
-            System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(dlg.GetType());
+            settings.d88readPath_ = d88readPath;
+            System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(settings.GetType());
 			// Create replaces any earlier settings file.
 			FileStream fs = new FileStream(xmlpath, FileMode.Create);
-            s.Serialize(fs, dlg);
+            s.Serialize(fs, settings);
             fs.Close();
         }
 
